@@ -27,8 +27,9 @@ public class HostTest {
 		return GameObject.Find(name).GetComponent<T>();
 	}
 
-	// Play, then the first opponent: the game scene is running.
+	// From a fresh start, Play, then the first opponent: the game scene is running.
 	protected void StartGame() {
+		host = new Host(output);
 		Play("click 0 2", "wait 0.6", "click -4 1", "wait 2");
 	}
 }
