@@ -11,6 +11,11 @@ public class HostTest {
 
 	public HostTest() {
 		File.Delete("playerprefs.txt");
+		Restart();
+	}
+
+	// A fresh host at the start scene; saved wins stay.
+	protected void Restart() {
 		host = new Host(output);
 	}
 
@@ -29,7 +34,7 @@ public class HostTest {
 
 	// From a fresh start, Play, then the first opponent: the game scene is running.
 	protected void StartGame() {
-		host = new Host(output);
+		Restart();
 		Play("click 0 2", "wait 0.6", "click -4 1", "wait 2");
 	}
 }

@@ -23,7 +23,7 @@ public class MenuTests : HostTest {
 		Assert.Null(GameObject.Find("medium"));
 
 		PlayerPrefs.SetInt("easy", 1);
-		host = new Host(new System.IO.StringWriter());
+		Restart();
 		Play("click 0 2", "wait 0.6");
 		Assert.NotNull(GameObject.Find("medium"));
 		Assert.Null(GameObject.Find("hard"));
