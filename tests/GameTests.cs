@@ -138,6 +138,8 @@ public class GameTests : HostTest {
 	[Fact]
 	public void AClickedBombExplodesAndALeftOneFadesAway() {
 		Begin();
+		// No side-2 unit stands on slot 0, side 1's spawn, so the first bomb is kept off it.
+		((GameObject[])Field(battle, "bombPositions"))[0] = battle.gameObject;
 		Play("key B");
 		BombScript bomb = Get<BombScript>("bomb(Clone)");
 		BattleObjectScript near = Place(2, bomb.index, 30, 0);
