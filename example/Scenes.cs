@@ -156,7 +156,6 @@ public static class Scenes {
 		bc.hudObjects = new GameObject[6];
 		for (int i = 0; i < 6; i++) {
 			bc.hudObjects[i] = Obj("hud" + (i + 1), 5, i - 8);
-			bc.hudObjects[i].transform.localPosition = new Vector3(5, i - 8, -10);	//the flying jewels end at z -20
 			Show(bc.hudObjects[i], "jewel" + (i + 1));
 		}
 

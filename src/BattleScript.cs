@@ -169,25 +169,30 @@ public class BattleScript : MonoBehaviour {
 	}
 
 	private void generateMobs(){
-		GameObject m1 = (GameObject)Instantiate(mob1);
-		m1.transform.parent = positions [0].transform;
-		m1.transform.localPosition = new Vector3(0,0,-10);
-		mobPositions [0] = m1;
-		GameObject m2 = (GameObject)Instantiate(mob2);
-		m2.transform.parent = positions [POSITIONS_LENGTH-1].transform;
-		m2.transform.localPosition = new Vector3(0,0,-10);
-		mobPositions [POSITIONS_LENGTH-1] = m2;
-
-		BattleObjectScript b1 = m1.GetComponent<BattleObjectScript>();
-		BattleObjectScript b2 = m2.GetComponent<BattleObjectScript>();
-
-		b1.life = m_currentLife1;
-		b1.damageMin = m_currentMinDamage1;
-		b1.damageMax = m_currentMaxDamage1;
-		
-		b2.life = m_currentLife2;
-		b2.damageMin = m_currentMinDamage2;
-		b2.damageMax = m_currentMaxDamage2;
+		// A side whose spawn slot still holds a unit, blocked there or only starting to leave it on
+		// this tick, gets no new unit, so that unit keeps its slot.
+		if(mobPositions [0] == null)
+		{
+			GameObject m1 = (GameObject)Instantiate(mob1);
+			m1.transform.parent = positions [0].transform;
+			m1.transform.localPosition = new Vector3(0,0,-10);
+			mobPositions [0] = m1;
+			BattleObjectScript b1 = m1.GetComponent<BattleObjectScript>();
+			b1.life = m_currentLife1;
+			b1.damageMin = m_currentMinDamage1;
+			b1.damageMax = m_currentMaxDamage1;
+		}
+		if(mobPositions [POSITIONS_LENGTH-1] == null)
+		{
+			GameObject m2 = (GameObject)Instantiate(mob2);
+			m2.transform.parent = positions [POSITIONS_LENGTH-1].transform;
+			m2.transform.localPosition = new Vector3(0,0,-10);
+			mobPositions [POSITIONS_LENGTH-1] = m2;
+			BattleObjectScript b2 = m2.GetComponent<BattleObjectScript>();
+			b2.life = m_currentLife2;
+			b2.damageMin = m_currentMinDamage2;
+			b2.damageMax = m_currentMaxDamage2;
+		}
 	}
 
 	/// <summary>
@@ -246,7 +251,7 @@ public class BattleScript : MonoBehaviour {
 				{
 					tower1.damageToApply = currObject.damage();
 					currObject.m_animator.Play("fight"+currObject.mobType);
-				}else if(currObject.mobType == 1 && next == 20 && castle2.life > 0)
+				}else if(currObject.mobType == 1 && next == POSITIONS_LENGTH-1 && castle2.life > 0)
 				{
 					castle2.damageToApply = currObject.damage();
 					currObject.m_animator.Play("fight"+currObject.mobType);
@@ -500,10 +505,12 @@ public class BattleScript : MonoBehaviour {
 
 	internal void createBomb()
 	{
+		// With a bomb in every slot there is no room for another, so none is made.
+		if(System.Array.IndexOf(bombPositions, null) < 0)
+			return;
 		SoundController.Instance.playBAppear ();
 		int rand = Random.Range(0,bombPositions.Length);
 		BombScript bs = null;
-		// If every slot holds a bomb this loop never ends.
 		while(bs == null){
 			if(bombPositions[rand] == null)
 			{

@@ -103,11 +103,10 @@ public class JewelScript : MonoBehaviour {
 		    - 3f * catmullRomControlPoints[2].y
 		    + 1f * catmullRomControlPoints[3].y) * cubed);
 		
-		// Fixed z keeps the moving jewel in front of the board; the end check then compares in
-		// three dimensions against point 2.
+		// Fixed z keeps the moving jewel in front of the board.
 		position.z = -20;
-		// Snap once within 0.1 units, because frame steps rarely land exactly on t = 1.
-		if (Vector3.Distance (position, catmullRomControlPoints [2]) < 0.1f) {
+		// Snap once timer passes 1, because frame steps rarely land exactly on t = 1.
+		if (timer >= 1f) {
 			isMovingToHUD =false;
 			timer = 0;
 			position = catmullRomControlPoints[2];

@@ -4,13 +4,17 @@ public class MenuObject : MonoBehaviour {
 
 	public TypogenicText text;
 	private Color m_fcolor;
+	private Color m_fcolorRight;
     public Color scolor;
 	private bool m_over;
 
 	// Use this for initialization
 	void Start () {
 		if(text != null)
+		{
 			m_fcolor = text.ColorTopLeft;
+			m_fcolorRight = text.ColorTopRight;
+		}
 	}
 
 	void OnMouseDown(){
@@ -58,7 +62,7 @@ public class MenuObject : MonoBehaviour {
 		if (text != null) {
 			m_over = false;
 			text.ColorTopLeft = m_fcolor;
-			text.ColorTopRight = m_fcolor;
+			text.ColorTopRight = m_fcolorRight;
 		}
 	}
 }

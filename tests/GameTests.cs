@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -198,6 +199,14 @@ public class GameTests : HostTest {
 		Assert.Equal("Position20", GameObject.Find("mob2(Clone)").transform.parent.name);
 		Play("wait 2");
 		Assert.Equal(2, Units(1).Count);
+
+		// A unit held at its spawn slot keeps it: that side spawns nothing over it.
+		Begin();
+		Place(1, 0, 50, 0);
+		Place(2, 1, 50, 0);
+		Play("wait 2.5");
+		Assert.Single(Units(1));
+		Assert.Equal(2, Units(2).Count);
 	}
 
 	[Fact]
@@ -265,5 +274,12 @@ public class GameTests : HostTest {
 		Assert.All(Units(2), u => Assert.Equal(0, u.life));
 		Assert.Contains("sound: bAppear", Play("key B"));
 		Assert.NotNull(GameObject.Find("bomb(Clone)"));
+
+		// 20 more fill the lane's 21 slots; the last press finds no room and the game goes on.
+		string[] presses = new string[21];
+		for (int i = 0; i < presses.Length; i++)
+			presses[i] = "key B";
+		Assert.True(Task.Run(() => Play(presses)).Wait(10000));
+		Assert.DoesNotContain(null, (GameObject[])Field(battle, "bombPositions"));
 	}
 }
