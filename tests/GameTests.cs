@@ -279,7 +279,9 @@ public class GameTests : HostTest {
 		string[] presses = new string[21];
 		for (int i = 0; i < presses.Length; i++)
 			presses[i] = "key B";
+#pragma warning disable xUnit1031	// Play is not async; the wait only bounds a press that never returns
 		Assert.True(Task.Run(() => Play(presses)).Wait(10000));
+#pragma warning restore xUnit1031
 		Assert.DoesNotContain(null, (GameObject[])Field(battle, "bombPositions"));
 	}
 }
