@@ -346,7 +346,7 @@ public class BattleScript : MonoBehaviour {
 	}
 
 	public struct MobData{
-		public int after,next;
+		public int previous,next;
 	}
 
 	private void moveMob(int i, int nexti , int mobtype, string oncomplete){
@@ -354,7 +354,7 @@ public class BattleScript : MonoBehaviour {
 		// then the handler reparents it onto the target slot.
 		float value = positions [nexti].transform.localPosition.x-positions [i].transform.localPosition.x;
 		MobData m = new MobData ();
-		m.after = i;
+		m.previous = i;
 		m.next = nexti;
 		// Nothing is blocked during the one-second tween. The handler still sees the array as the
 		// next ticks have changed it.
@@ -366,11 +366,11 @@ public class BattleScript : MonoBehaviour {
 	private void endMoveMob(object values){
 		MobData m = (MobData)values;
 		// The unit may have been killed during the move, which emptied its slot.
-		if (mobPositions [m.after] == null) {
+		if (mobPositions [m.previous] == null) {
 			return;
 		}
-		mobPositions [m.next] = mobPositions [m.after];
-		mobPositions [m.after] = null;
+		mobPositions [m.next] = mobPositions [m.previous];
+		mobPositions [m.previous] = null;
 		mobPositions [m.next].transform.parent = positions [m.next].transform;
 		mobPositions [m.next].transform.localPosition = new Vector3(0,0,-10);
 	}
@@ -382,18 +382,18 @@ public class BattleScript : MonoBehaviour {
 		if(mobPositions[m.next] != null)
 		{
 			BattleObjectScript o1 = mobPositions[m.next].GetComponent<BattleObjectScript>();
-			BattleObjectScript o2 = mobPositions[m.after].GetComponent<BattleObjectScript>();
+			BattleObjectScript o2 = mobPositions[m.previous].GetComponent<BattleObjectScript>();
 			// Only life is added. The merged unit's damage range is dropped.
 			o1.life += o2.life;
 			o1.updateCount();
 			// The unit is disabled now and destroyed on a later tick, so the tween on it can
 			// finish without errors.
-			mobPositions[m.after].gameObject.SetActive(false);
-			m_objectsToDestroy.Add(mobPositions[m.after].gameObject);
-			mobPositions[m.after] = null;
+			mobPositions[m.previous].gameObject.SetActive(false);
+			m_objectsToDestroy.Add(mobPositions[m.previous].gameObject);
+			mobPositions[m.previous] = null;
 		}else{
-			mobPositions [m.next] = mobPositions [m.after];
-			mobPositions [m.after] = null;
+			mobPositions [m.next] = mobPositions [m.previous];
+			mobPositions [m.previous] = null;
 			mobPositions [m.next].transform.parent = positions [m.next].transform;
 			mobPositions [m.next].transform.localPosition = new Vector3(0,0,-10);
 		}
@@ -552,39 +552,39 @@ public class BattleScript : MonoBehaviour {
 				// simply left out by this bounds check.
 				if(i>=index-2 && i<=index+2){
 					BattleObjectScript obj = mobPositions[i].GetComponent<BattleObjectScript>();
-					int dem1 = 0,dem2 = 0,dem3 = 0;
+					int damageCentre = 0,damageNear = 0,damageFar = 0;
 					if(obj.isMob && obj.mobType == 2)
 					{
-						dem1 = 20; dem2 = 8; dem3 = 3;
+						damageCentre = 20; damageNear = 8; damageFar = 3;
 					}else if(obj.isMob && obj.mobType == 1)
 					{
-						dem1 = 10; dem2 = 4; dem3 = 2;
+						damageCentre = 10; damageNear = 4; damageFar = 2;
 					}else{
 						continue;
 					}
 					if(i==index){
-						if(obj.life <= dem1)
+						if(obj.life <= damageCentre)
 						{
 							obj.life = 0;
 							killMob(obj, i);
 						}else{
-							obj.life -= dem1;
+							obj.life -= damageCentre;
 						}
 					}else if(i==index-1 || i==index+1 ){
-						if(obj.life <= dem2)
+						if(obj.life <= damageNear)
 						{
 							obj.life = 0;
 							killMob(obj, i);
 						}else{
-							obj.life -= dem2;
+							obj.life -= damageNear;
 						}
 					}else if(i==index-2 || i==index+2){
-						if(obj.life <= dem3)
+						if(obj.life <= damageFar)
 						{
 							obj.life = 0;
 							killMob(obj, i);
 						}else{
-							obj.life -= dem3;
+							obj.life -= damageFar;
 						}
 					}
 				} 

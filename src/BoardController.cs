@@ -61,11 +61,11 @@ public class BoardController : MonoBehaviour {
 		for (int i = 0; i < COLS; ++i){
 			for (int j = 0; j < ROWS; ++j){
 				
-				GameObject assolute = (GameObject) GameObject.Instantiate(jewel);
+				GameObject jewelObj = (GameObject) GameObject.Instantiate(jewel);
 				
-				assolute.transform.parent = transform;
-				assolute.transform.localPosition = new Vector3(i+1,j,0);
-				board[i,j] = assolute.GetComponent<JewelScript>();
+				jewelObj.transform.parent = transform;
+				jewelObj.transform.localPosition = new Vector3(i+1,j,0);
+				board[i,j] = jewelObj.GetComponent<JewelScript>();
 				
 				int value = UnityEngine.Random.Range(1,7);
 				board[i,j].changeSprite(value);
@@ -425,15 +425,15 @@ public class BoardController : MonoBehaviour {
 		m_actualScore[(js.id - 1)]++;
 		GameObject go = hudObjects[(js.id - 1)];
 		
-		float o = 3.0f;
+		float offset = 3.0f;
 		
 		Vector3 ini = js.gameObject.transform.position;
 		ini.z-=10;
-		Vector3 mid = new Vector3(ini.x - o, ini.y + o, ini.z);
+		Vector3 mid = new Vector3(ini.x - offset, ini.y + offset, ini.z);
 		
 		Vector3 fin = go.transform.position;
 		fin.z-=10;
-		Vector3 mid2 = new Vector3(fin.x + o, fin.y - o, fin.z);
+		Vector3 mid2 = new Vector3(fin.x + offset, fin.y - offset, fin.z);
 		
 		GameObject to = (GameObject) GameObject.Instantiate(jewel,ini,Quaternion.identity);
 		JewelScript jso = to.GetComponent<JewelScript>();
@@ -481,9 +481,9 @@ public class BoardController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// _p is the jewel id (1 to 6) whose counter filled.
+	/// _id is the jewel id (1 to 6) whose counter filled.
 	/// </summary>
-	private void applyEffect(int _p)
+	private void applyEffect(int _id)
 	{
 		//1 - Special! More damage
 		
@@ -497,7 +497,7 @@ public class BoardController : MonoBehaviour {
 		
 		//6 - Special! -2 damage
 		
-		switch (_p)
+		switch (_id)
 		{
 			case 1: 
 					m_battle.moreMaxDamageAlways(true);
