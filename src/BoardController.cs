@@ -168,7 +168,7 @@ public class BoardController : MonoBehaviour {
 			
 			secondSelect = board[row,col];
 			
-			int dir = 0; //1=right, 2=left, 3=up, 4=down
+			int dir = 0; //1=up, 2=down, 3=right, 4=left
 			
 			if(firstSelect.row == secondSelect.row)
 			{
