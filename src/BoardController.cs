@@ -386,9 +386,7 @@ public class BoardController : MonoBehaviour {
 													   "oncompletetarget", gameObject, "oncomplete", "completeDissapear", "oncompleteparams", js));
 		}
 		
-		int az = jewelToDestroy.Count;
-		
-		if(az == 0)
+		if(jewelToDestroy.Count == 0)
 			canClick = true;
 		
 		else
@@ -404,7 +402,7 @@ public class BoardController : MonoBehaviour {
 			
 			// This counts distinct tiles over all lines, so two separate runs of three (6 tiles)
 			// also create a bomb.
-			if(az >= 5)
+			if(jewelToDestroy.Count >= 5)
 			{
 				m_battle.createBomb();
 			}
@@ -453,9 +451,8 @@ public class BoardController : MonoBehaviour {
 	{
 		// The HUD counter grows 0.2 per cleared tile of that id and is capped at 6. For example, 4
 		// tiles give a scale of 0.8, and 9 tiles still give 1.2.
-		int temp= Mathf.Min(m_actualScore[_id-1], 6);
-		float y = temp*0.2f;
-		Vector3 sv = new Vector3(y,y,y);
+		float scale = Mathf.Min(m_actualScore[_id-1], 6)*0.2f;
+		Vector3 sv = new Vector3(scale,scale,scale);
 		
 		iTween.ScaleTo(hudObjects[_id-1], iTween.Hash("scale", sv, "time", 0.5f,
 														"oncompletetarget", gameObject, "oncomplete", "finishScale", "oncompleteparams", _id));
