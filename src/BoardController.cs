@@ -449,9 +449,9 @@ public class BoardController : MonoBehaviour {
 	
 	public void finishMove(int _id)
 	{
-		// The HUD counter grows 0.2 per cleared tile of that id and is capped at 6. For example, 4
-		// tiles give a scale of 0.8, and 9 tiles still give 1.2.
-		float scale = Mathf.Min(m_actualScore[_id-1], 6)*0.2f;
+		// The HUD counter grows 0.2 per cleared tile of that id and is capped at TOP_SCORE. For
+		// example, 4 tiles give a scale of 0.8, and 9 tiles still give 1.2.
+		float scale = Mathf.Min(m_actualScore[_id-1], TOP_SCORE)*0.2f;
 		Vector3 sv = new Vector3(scale,scale,scale);
 		
 		iTween.ScaleTo(hudObjects[_id-1], iTween.Hash("scale", sv, "time", 0.5f,
